@@ -11,8 +11,8 @@ namespace Base.IO
         //读取文件全部内容
         public static string ReadFile(string path) { return System.IO.File.ReadAllText(path); }
 
-        //只删除文件,不删目录
-        public static void DelFileNoDir(string path) { System.IO.File.Delete(path); }
+        //只删除文件,不删目录;先改名取走,文件已被别的进程取走时抛出异常
+        public static void DelFileNoDir(string path) { System.IO.File.Move(path, path + "." + Environment.ProcessId, true); System.IO.File.Delete(path + "." + Environment.ProcessId); }
     }
 
     public class Dir
@@ -45,7 +45,7 @@ namespace Base.Process
         public static int getRuningProcess(string name, string path)
         {
             path = Path.GetFullPath(path);
-            return System.Diagnostics.Process.GetProcessesByName(name).Count(p => p.MainModule.FileName.StartsWith(path));
+            return System.Diagnostics.Process.GetProcessesByName(name).Count(p => p.MainModule?.FileName.StartsWith(path) == true);
         }
     }
 }

@@ -36,6 +36,10 @@ ok one-arg '[ -z "$(${S}Bin/FtpCmd $S)" ] && [ ! -e ${S}Error.log ]'
 O=$(run missing)
 ok error-log 'echo "$O" | grep -q missing.txt && grep -q FileNotFoundException ${S}Error.log'
 
+sed -i 's/"RunCount" value="1"/"RunCount" value="2"/' ${S}Bin/FtpCmd.dll.config; echo f >${S}f.txt
+printf "$U\nf.txt\n" >${R}f.txt; run f >/dev/null & X=$!; run f >/dev/null; wait $X
+ok once '[ $(grep -c "STOR.*/f.txt" ${S}ftp.log) = 1 ]'
+
 kill $FTP; rm -rf $S
 echo "$P passed, $N failed"
 [ $N = 0 ]
