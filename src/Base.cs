@@ -12,7 +12,12 @@ namespace Base.IO
         public static string ReadFile(string path) { return System.IO.File.ReadAllText(path); }
 
         //只删除文件,不删目录;先改名取走,文件已被别的进程取走时抛出异常
-        public static void DelFileNoDir(string path) { System.IO.File.Move(path, path + "." + Environment.ProcessId, true); System.IO.File.Delete(path + "." + Environment.ProcessId); }
+        public static void DelFileNoDir(string path)
+        {
+            string taken = path + "." + Environment.ProcessId;
+            System.IO.File.Move(path, taken, true);
+            System.IO.File.Delete(taken);
+        }
     }
 
     public class Dir
